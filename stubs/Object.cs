@@ -208,7 +208,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
-        [NonSerialized] internal Transform parent;
+        [field: NonSerialized] public Transform parent { get; internal set; }
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
