@@ -66,15 +66,14 @@ public class ScoreCounter: MonoBehaviour
 
     public void AddCash()
     {
-        // Cash earned equals the run's score before the character multiplier.
-        AddCash(score);
+        // Cash earned is the run's score times the selected character's multiplier.
+        AddCash(CharSelection.instance.selected.cashModifier * score);
     }
 
     public void AddCash(int amount)
     {
-        // The modifier also scales negative amounts, so a purchase passing -cost removes
-        // cashModifier × cost.
-        cash += CharSelection.instance.selected.cashModifier * amount;
+        // The amount is taken as it is, so a purchase passing -cost removes exactly its cost.
+        cash += amount;
         UpdateCashText();
         // Shop buttons depend on the balance, so both shops are refreshed before saving.
         CharSelection.instance.UpdateInstantiated();

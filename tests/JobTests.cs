@@ -133,6 +133,7 @@ public class JobTests : GameTest
             dived |= GameObject.FindGameObjectsWithTag("bee").Any(e => e.transform.position.y < 2.9f);
         }
         Assert.True(upper && lower && dived);
+        Assert.All(Enemies(), e => Assert.False(e.transform.GetChild(0).gameObject.activeSelf));
     }
 
     [Fact]
@@ -149,18 +150,18 @@ public class JobTests : GameTest
     [Fact]
     public void DeathEndsTheRunAndCashesOutTheScore()
     {
-        Launch();
+        Launch(NotFirstRun + Shops + "Yellow\tint\t1\nSelectedChar\tstring\tYellow\n");
         StartRun();
         Dodge(6);
         WaitForDeath();
-        int score = ScoreCounter.instance.score;
-        Assert.Contains($"Score: {score}  + ¤{score} | [2] Retry", Host.Show());
+        int score = ScoreCounter.instance.score, cash = 2 * score;
+        Assert.Contains($"Score: {score}  + ¤{cash} | [2] Retry", Host.Show());
         Assert.Contains("upper runner y=0.6 dead", Host.Show());
         Assert.True(AdManager.instance.BannerShown);
         Assert.Contains("Music: death music (looping)\nAds: interstitial asked for", log.ToString());
-        Assert.Contains($"Cash\tint\t{score}", Saved);
+        Assert.Contains($"Cash\tint\t{cash}", Saved);
         Host.Wait(1);
-        Assert.Contains($"¤{score} | ¤0 |", Host.Show());
+        Assert.Contains($"¤{cash} | ¤0 | super jump 0% |", Host.Show());
     }
 
     [Fact]

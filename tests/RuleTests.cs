@@ -54,6 +54,19 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void APurchaseTakesExactlyItsCostWhateverTheCashModifier()
+    {
+        Launch(NotFirstRun + "Cash\tint\t100\n");
+        Press("Characters");
+        PressEntry("Yellow");
+        PressEntry("Yellow");
+        Assert.Equal(2, CharSelection.instance.selected.cashModifier);
+        PressEntry("Wonderland");
+        Assert.Contains("¤20 |", Host.Show());
+        Assert.Contains("Cash\tint\t20", Saved);
+    }
+
+    [Fact]
     public void AnEnemyThatLeavesTheScreenGoesBackToItsPool()
     {
         Launch();
