@@ -95,7 +95,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Waits until a death shows its panel or the game-over screen.</summary>
     protected void WaitForDeath()
     {
-        for (int i = 0; i < 1200 && !Host.Show().Contains("Retry") && !Host.Show().Contains("Use extra life") && !Host.Show().Contains("No thanks"); i++)
+        for (int i = 0; i < 1200 && !new[] { "Retry", "Use extra life", "No thanks" }.Any(Host.Show().Contains); i++)
         {
             Host.Wait(Host.FrameLength);
         }
