@@ -322,11 +322,11 @@ public class PlayerMover : MonoBehaviour
         // Update sees a landing.
         SetGravity(DoubleJumpGravity);//Reduced Gravity to give a floating impression
 
-        StartCoroutine(SuperJumpParticlesCoroutine());//changes pitch, throw in more obstacles etc system to let the player know they have gained an advantage
-
         SuperJump.instance.Reset();//reset the SuperJump meter back to full
     
         DoubleJump();//Normal double jump
+
+        StartCoroutine(SuperJumpParticlesCoroutine());//changes pitch, throw in more obstacles etc system to let the player know they have gained an advantage
     }
 
     /// <summary>

@@ -79,6 +79,10 @@ public class Spawner : MonoBehaviour
 
     private void SpawnRandomObject(List<GameObject> fromArray)
     {
+        // With no disabled enemy in the lane (all out, or no prefabs) this timer spawns nothing.
+        if (!fromArray.Exists(enemy => enemy.GetComponent<EnemyMover>().disabled))
+            return;
+
         bool found = false;
         do
         {

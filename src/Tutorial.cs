@@ -46,7 +46,7 @@ public class Tutorial : MonoBehaviour
 
     void Update()
     {
-        if (IsActive && Input.touchCount > 0)
+        if (IsActive && CurrentToolTip.activeSelf && Input.touchCount > 0)
         {
             Touch theTouch = Input.touches[0];
             if (theTouch.phase == TouchPhase.Began)

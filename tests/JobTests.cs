@@ -47,6 +47,7 @@ public class JobTests : GameTest
         Assert.Contains("Tap a half of the screen", Host.Show());
         Assert.Contains("paused", Host.Show());
         Host.Touch(false, 0);
+        Host.Touch(false, 0);
         Host.Wait(1);
         Assert.Contains("Tap the same half again", Host.Show());
         Assert.Equal(0, Time.timeScale);
@@ -54,7 +55,9 @@ public class JobTests : GameTest
         Host.Wait(1);
         Assert.Contains("Tap the same half again", Host.Show());
         Host.Touch(false, 0);
-        Host.Wait(1);
+        Host.Wait(0.5f);
+        Assert.Equal(1, Time.timeScale);
+        Host.Wait(0.5f);
         Assert.Contains("Hold the second tap", Host.Show());
         Host.Touch(false, 0);
         Host.Wait(1);
@@ -134,6 +137,11 @@ public class JobTests : GameTest
         }
         Assert.True(upper && lower && dived);
         Assert.All(Enemies(), e => Assert.False(e.transform.GetChild(0).gameObject.activeSelf));
+        Relaunch();
+        Spawner.instance.UpperEnemiesPrefabs.Clear();
+        StartRun();
+        Host.Wait(3);
+        Assert.Contains(Enemies(), e => e.transform.position.y < 0 && e.transform.position.x < 4.5f);
     }
 
     [Fact]
