@@ -246,22 +246,22 @@ public class ThemeManager : MonoBehaviour
         {
             Theme th = FindThemeOfType(allInstantiated[go]);
             Text name = go.GetComponentInChildren<Text>();
-            Button spawnButton = go.GetComponentInChildren<Button>();
-            Text spawnButtonText = spawnButton.GetComponentInChildren<Text>();
+            Button button = go.GetComponentInChildren<Button>();
+            Text buttonText = button.GetComponentInChildren<Text>();
             if (th.selected)//for selected - apply selected message to button and apply name
             {
-                spawnButtonText.text = "Selected";
+                buttonText.text = "Selected";
                 name.text = th.type.ToString();
                 // Listeners are cleared before any are added, so repeated refreshes never stack
                 // handlers.
-                spawnButton.onClick.RemoveAllListeners();
+                button.onClick.RemoveAllListeners();
             }
             else if (th.purchased)
             {
-                spawnButtonText.text = "Select";
+                buttonText.text = "Select";
                 name.text = th.type.ToString();
-                spawnButton.onClick.RemoveAllListeners();
-                spawnButton.onClick.AddListener(() =>
+                button.onClick.RemoveAllListeners();
+                button.onClick.AddListener(() =>
                 {
 
                     SelectTheme(th);
@@ -270,18 +270,18 @@ public class ThemeManager : MonoBehaviour
             }
             else
             {
-                spawnButtonText.text = "¤" + th.cost;
+                buttonText.text = "¤" + th.cost;
                 name.text = th.type.ToString();
                 bool available = ScoreCounter.instance.HasCash(th.cost);
-                spawnButton.onClick.RemoveAllListeners();
-                spawnButton.onClick.AddListener(() =>
+                button.onClick.RemoveAllListeners();
+                button.onClick.AddListener(() =>
                 {
 
                     PurchaseTheme(th);
 
                 });
 
-                spawnButton.interactable = available;
+                button.interactable = available;
             }
         }
     }
